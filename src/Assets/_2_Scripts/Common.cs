@@ -101,31 +101,3 @@ public class Common : MonoBehaviour
 
     }
 }
-
-internal class INDEX
-{
-    public int i;
-    public int j;
-    public INDEX(int _i, int _j)
-    {
-        i = _i; j = _j;
-    }
-}
-internal class RINDEX
-{
-    public string rStr;
-    public List<INDEX> iLst;
-    public RINDEX(string _rStr, List<INDEX> _iLst)
-    {
-        rStr = _rStr;
-        iLst = _iLst;
-    }
-}
-internal class S_SHAPES
-{
-    public List<GameObject> sLst;
-    public S_SHAPES(List<GameObject> _lst)
-    {
-        sLst = _lst;
-    }
-}

@@ -1,0 +1,51 @@
+using UnityEngine;
+using GoogleMobileAds.Api;
+
+public class RewardAds : MonoBehaviour {
+
+    RewardedAd rewardedAd; // rewarded video Ads component
+    public static RewardAds instance;
+
+    private string androidRewardedId = "YOUR_ADMOB_REWARDED_ID"; // It is Admob ADS_ID of shop to show rewarded video
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+            DontDestroyOnLoad(this.gameObject);
+        }
+        else if (instance != this)
+            Destroy(gameObject);
+    }
+
+    // Use this for initialization
+    void Start() {
+
+        RequestRewarded();
+    }
+
+    // Use this for AdMob rewarded video setting
+    void RequestRewarded()
+    {
+        rewardedAd = new RewardedAd(androidRewardedId);
+        rewardedAd.OnUserEarnedReward += HandleUserEarnedReward;
+        AdRequest ad = new AdRequest.Builder().Build();
+        rewardedAd.LoadAd(ad);
+    }
+
+    public void CallRewarded()
+    {
+        if (rewardedAd.IsLoaded())
+            rewardedAd.Show();
+        else
+            Common.RewardFail();
+    }
+
+    // The player watched the video: give the reward and load the next one
+    void HandleUserEarnedReward(object sender, Reward args)
+    {
+        RequestRewarded();
+        Common.RewardSuccess();
+    }
+}

@@ -142,7 +142,7 @@ public class GameTests
         Find(target);
         Assert.Equal(2 * target.iLst.Count, Player.Sprites(Common.SHAPE_ORDER + 1).Length);
         Player.Drag(0, 0, 0, 1);
-        Assert.Equal(new[] { "[sound] touch", "[sound] touch", "[sound] touch" }, Lines());
+        Assert.Equal(new[] { "[sound] found", "[sound] touch", "[sound] touch" }, Lines());
     }
 
     [Fact]

@@ -595,7 +595,10 @@ public class GameController : MonoBehaviour {
         }
         else
         {
-            Common.FalseSound();
+            if (found)
+                Common.RightSound();
+            else
+                Common.FalseSound();
             touchAllowed = true;
         }
         colorIndex += 1;

@@ -90,6 +90,7 @@ namespace UnityEngine
             next = null;
             PlayerPrefs.Open(null);
             Advertisements.Advertisement.isInitialized = false;
+            GoogleMobileAds.Api.RewardedAd.watchedToEnd = true;
         }
     }
 }

@@ -196,6 +196,11 @@ public class GameTests
         Assert.Equal("1:00", game.txtTimer.text);
         Engine.Run(61f);
         Assert.True(game.canvasBonusTime.activeSelf);
+        // Closed early: no reward, but the next video is loaded
+        RewardedAd.watchedToEnd = false;
+        game.WatchAdOnClick();
+        Assert.True(game.canvasBonusTime.activeSelf);
+        RewardedAd.watchedToEnd = true;
         game.WatchAdOnClick();
         Engine.Run(1f);
         Assert.Equal("0:59", game.txtTimer.text);

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using GoogleMobileAds.Api;
 
@@ -30,6 +31,8 @@ public class RewardAds : MonoBehaviour {
     {
         rewardedAd = new RewardedAd(androidRewardedId);
         rewardedAd.OnUserEarnedReward += HandleUserEarnedReward;
+        rewardedAd.OnAdClosed += HandleRewardedAdClosed;
+        rewardedAd.OnAdFailedToShow += HandleRewardedAdClosed;
         AdRequest ad = new AdRequest.Builder().Build();
         rewardedAd.LoadAd(ad);
     }
@@ -42,10 +45,15 @@ public class RewardAds : MonoBehaviour {
             Common.RewardFail();
     }
 
-    // The player watched the video: give the reward and load the next one
+    // The player watched the video: give the reward
     void HandleUserEarnedReward(object sender, Reward args)
     {
-        RequestRewarded();
         Common.RewardSuccess();
+    }
+
+    // The video is closed, watched or not, or failed to show: load the next one
+    void HandleRewardedAdClosed(object sender, EventArgs args)
+    {
+        RequestRewarded();
     }
 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Vector2 = UnityEngine.Vector2;
-using Color = UnityEngine.Color;
 using DG.Tweening;
 
 [System.Serializable]
@@ -78,7 +76,7 @@ public class GameController : MonoBehaviour {
 	void Awake ()
 	{
         Application.targetFrameRate = 60;
-        Camera.main.orthographicSize = (float) Screen.height / 2f / 100f;
+        Camera.main.orthographicSize = Screen.height / 2f / 100f;
         if (Inst == null)
         {
             Inst = this;
@@ -98,9 +96,9 @@ public class GameController : MonoBehaviour {
         ResetDraw();
         // getpos
         gPosArr = GetPos(numRow, numCol, ref gDesignWidth);
-        Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(new Vector2((float)Screen.width / 2f, ((float)Screen.height / 2f - Common.C_SLIDE * gDesignWidth)));
+        Vector2 pos = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2f, (Screen.height / 2f - Common.C_SLIDE * gDesignWidth)));
         // instBG
-        GameObject bg = InstGO(bgPrefab, pos, 0.97f * Screen.width, 0);
+        InstGO(bgPrefab, pos, 0.97f * Screen.width, 0);
         // instShape
         shapeArr = InstShapes();
         // searchLst;
@@ -256,7 +254,7 @@ public class GameController : MonoBehaviour {
         for (int j = 0; j < _strArr.Length; j++)
         {
             x += w;
-            Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint(new Vector2(x, y));
+            Vector2 pos = Camera.main.ScreenToWorldPoint(new Vector2(x, y));
             int value = int.Parse(_strArr[j]);
             GameObject _go = InstGO(shapePrefabLst[value], pos, w, Common.SHAPE_ORDER/2);
             lst.Add(_go);
@@ -549,12 +547,12 @@ public class GameController : MonoBehaviour {
         {
             int x = searchLst[i].iLst[j].i;
             int y = searchLst[i].iLst[j].j;
-            GameObject _go = InstGO(borderPrefab, gPosArr[x, y], gDesignWidth, Common.SHAPE_ORDER + 1);
+            InstGO(borderPrefab, gPosArr[x, y], gDesignWidth, Common.SHAPE_ORDER + 1);
         }
         for (int j=0;j<searchShapeLst[i].sLst.Count;j++)
         {
-            Vector2 _pos = (Vector2)searchShapeLst[i].sLst[j].transform.position;
-            GameObject _go = InstGO(borderPrefab, _pos, gSearchDW, Common.SHAPE_ORDER + 1);
+            Vector2 _pos = searchShapeLst[i].sLst[j].transform.position;
+            InstGO(borderPrefab, _pos, gSearchDW, Common.SHAPE_ORDER + 1);
         }
     }
 
@@ -635,7 +633,7 @@ public class GameController : MonoBehaviour {
 			for (int j=0;j<numCol;j++)
 			{
 				Vector2 _pos = Camera.main.WorldToScreenPoint(gPosArr[i,j]);
-				if (new Rect((float) _pos.x - gDesignWidth / 2f, (float) _pos.y - gDesignWidth / 2f, gDesignWidth, gDesignWidth).Contains(pos))
+				if (new Rect(_pos.x - gDesignWidth / 2f, _pos.y - gDesignWidth / 2f, gDesignWidth, gDesignWidth).Contains(pos))
 				{
 					valid = true;
 					_i = i;
@@ -670,8 +668,8 @@ public class GameController : MonoBehaviour {
     // letters
     private void DetectLetters()
     {
-        Vector2 firstPos = (Vector2)Camera.main.WorldToScreenPoint(mouseDownPos);
-        Vector2 lastPos = (Vector2)Camera.main.WorldToScreenPoint(mouseCurrPos);
+        Vector2 firstPos = Camera.main.WorldToScreenPoint(mouseDownPos);
+        Vector2 lastPos = Camera.main.WorldToScreenPoint(mouseCurrPos);
         float distance = Vector2.Distance(firstPos, lastPos);
         if (distance > gDesignWidth)
         {
@@ -849,11 +847,11 @@ public class GameController : MonoBehaviour {
 	Vector2 [,] GetPos(int numRow, int numCol, ref float _gDesignWidth)
 	{
 		Vector2 [,] _posArr = new Vector2[numRow, numCol];
-        float chuby = 0.04f * (float)Screen.width;
-        float width = (float)Screen.width - chuby;
-        float _gDW = width / (float) numCol;
+        float chuby = 0.04f * Screen.width;
+        float width = Screen.width - chuby;
+        float _gDW = width / numCol;
         _gDesignWidth = _gDW;
-        float py = (float)Screen.height / 2f + _gDW * (float) numCol / 2f - Common.C_SLIDE * _gDW;
+        float py = Screen.height / 2f + _gDW * numCol / 2f - Common.C_SLIDE * _gDW;
         py += _gDW / 2f;
 		for (int i=0;i<numRow;i++)
 		{

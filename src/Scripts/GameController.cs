@@ -211,16 +211,16 @@ public class GameController : MonoBehaviour {
         List<S_SHAPES> lst = new List<S_SHAPES>();
         float height = Screen.height - 100f*(Screen.height/1334f);
         float y0 = Camera.main.WorldToScreenPoint(gPosArr[0,0]).y + gDesignWidth / 2f;
-        float chubyy = 0.04f;
-        float chubx = 0.1f * Screen.width;
-        float width = Screen.width - chubx;
+        float marginYRate = 0.04f;
+        float marginX = 0.1f * Screen.width;
+        float width = Screen.width - marginX;
         float distance = height - y0;
-        float chudy = chubyy * distance;
+        float marginY = marginYRate * distance;
         float dw = width / 15f;
         gSearchDW = dw;
 
-        float distanceDY = (distance - chudy) / row;
-        float py = height - chudy / 2f + distanceDY / 2f;
+        float distanceDY = (distance - marginY) / row;
+        float py = height - marginY / 2f + distanceDY / 2f;
         int index = -1;
         for (int i =0; i < row; i++)
         {
@@ -847,8 +847,8 @@ public class GameController : MonoBehaviour {
 	Vector2 [,] GetPos(int numRow, int numCol, ref float _gDesignWidth)
 	{
 		Vector2 [,] _posArr = new Vector2[numRow, numCol];
-        float chuby = 0.04f * Screen.width;
-        float width = Screen.width - chuby;
+        float marginX = 0.04f * Screen.width;
+        float width = Screen.width - marginX;
         float _gDW = width / numCol;
         _gDesignWidth = _gDW;
         float py = Screen.height / 2f + _gDW * numCol / 2f - Common.C_SLIDE * _gDW;
@@ -856,7 +856,7 @@ public class GameController : MonoBehaviour {
 		for (int i=0;i<numRow;i++)
 		{
             py -= _gDW;
-            float px = chuby / 2f - _gDW / 2f;
+            float px = marginX / 2f - _gDW / 2f;
             for (int j=0;j<numCol;j++)
             {
                 px += _gDW;
